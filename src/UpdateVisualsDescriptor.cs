@@ -1,0 +1,13 @@
+/// <summary>
+/// Which parts of the courses view to refresh; values can be combined.
+/// </summary>
+[System.Flags]
+public enum UpdateVisualsDescriptor
+{
+	session = 1,
+	exercise = 2,
+	pie = 4,
+	duration = 8,
+	difficulty = 16,
+	all = session | exercise | pie | duration | difficulty
+}
