@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in's state is static: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a fresh install (empty PlayerPrefs, new session library), the console log
+/// captured, web requests pointed at a closed local port unless a test serves them, and the lite
+/// edition restored afterwards.
+/// </summary>
+public abstract class AppTest : IDisposable
+{
+    readonly TextWriter console_ = Console.Out;
+    readonly StringWriter log_ = new StringWriter();
+
+    protected AppTest()
+    {
+        Console.SetOut(log_);
+        Environment.SetEnvironmentVariable("UNITY_WWW_HOST", "http://127.0.0.1:9");
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", null);
+        PlayerPrefs.reload();
+        newLaunch();
+        Engine.Clear();
+        Debug.clearErrors();
+    }
+
+    public void Dispose()
+    {
+        setEdition(AppFeatureMode.lite);
+        Console.SetOut(console_);
+        Engine.Clear();
+    }
+
+    protected string log { get { return log_.ToString(); } }
+
+    /// <summary>What a new process starts with: the session library is built again from the options.</summary>
+    protected static void newLaunch()
+    {
+        typeof(WorkoutSessionLibrary).GetField("initialized_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(WorkoutSessionLibrary.sharedManager, false);
+    }
+
+    /// <summary>Only a test may leave the lite edition, to reach the full edition's code.</summary>
+    protected static void setEdition(AppFeatureMode mode)
+    {
+        typeof(ApplicationController).GetField("appFeatureMode_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mode);
+        typeof(WorkoutProcessor).GetField("appFeatureMode_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mode);
+    }
+
+    /// <summary>Starts the host and waits until the app is ready (splash skipped: no image server).</summary>
+    protected static AppHost launch(params string[] args)
+    {
+        var host = new AppHost(args);
+        host.start();
+        host.wait(1.5f);
+        return host;
+    }
+
+    protected static T find<T>(string name) where T : class
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.True(go != null, "no active object " + name);
+        return go.GetComponent<T>();
+    }
+
+    protected static string text(string name) { return find<SpriteText>(name).Text; }
+
+    protected static void frames(int count)
+    {
+        for (int i = 0; i < count; i++) Engine.Frame(AppHost.frameTime);
+    }
+
+    protected static WorkoutExercise exercise(int repetitions, float pause, params WorkoutStep[] steps)
+    {
+        var ex = new WorkoutExercise { repetitions = repetitions, pauseDuration = pause };
+        ex.steps.AddRange(steps);
+        return ex;
+    }
+}
