@@ -23,7 +23,6 @@ public abstract class AppTest : IDisposable
         Environment.SetEnvironmentVariable("UNITY_WWW_HOST", "http://127.0.0.1:9");
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", null);
         PlayerPrefs.reload();
-        newLaunch();
         Engine.Clear();
         Debug.clearErrors();
     }
@@ -50,12 +49,17 @@ public abstract class AppTest : IDisposable
         typeof(WorkoutProcessor).GetField("appFeatureMode_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mode);
     }
 
-    /// <summary>Starts the host and waits until the app is ready (splash skipped: no image server).</summary>
+    /// <summary>
+    /// Starts the app as a new process would (the session library built again) and waits until it is
+    /// ready; without an image server the splash is skipped.
+    /// </summary>
     protected static AppHost launch(params string[] args)
     {
+        newLaunch();
         var host = new AppHost(args);
         host.start();
-        host.wait(1.5f);
+        for (int i = 0; i < 150 && GameObject.Find("Application") == null; i++) host.wait(0.1f);
+        host.wait(0.1f);
         return host;
     }
 
