@@ -288,6 +288,10 @@ public class ApplicationController : MonoBehaviour
     
     public void Start()
     {
+        // The web player signs the user in first; initWebUser starts the application.
+        if (Application.isWebPlayer)
+            StartCoroutine(initWebUser());
+        else
 	    StartCoroutine(startApplication());
     }
 
