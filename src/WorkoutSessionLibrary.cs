@@ -411,11 +411,14 @@ public class WorkoutSessionLibrary
 	}
 	
 	/// <summary>
-	/// Always returns null.
+	/// The stock session of that name from the current course's lists, or null when there is none.
 	/// </summary>
 	public WorkoutSession stockSessionByName (string name)
 	{
-		return null;
+		List<WorkoutSession> stock = new List<WorkoutSession> (stockBeginnerSessions ());
+		stock.AddRange (stockIntermediateSessions_);
+		stock.AddRange (stockAdvancedSessions_);
+		return stock.Find (s => s.name == name);
 	}
 	
 }
