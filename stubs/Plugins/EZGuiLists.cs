@@ -2,14 +2,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>An entry of a UIScrollList.</summary>
-public interface IUIListObject
-{
-    string Text { get; set; }
-}
-
 /// <summary>A text entry of a list; its text is shown by the SpriteText on the same GameObject, if any.</summary>
-public class UIListItem : MonoBehaviour, IUIListObject
+public class UIListItem : MonoBehaviour
 {
     string text_ = string.Empty;
 
@@ -27,24 +21,11 @@ public class UIListItem : MonoBehaviour, IUIListObject
 }
 
 /// <summary>A tappable entry of a list that carries a Data value.</summary>
-public class UIListButton : MonoBehaviour, IUIListObject, IUIObject
+public class UIListButton : UIListItem, IUIObject
 {
-    string text_ = string.Empty;
     readonly List<EZValueChangedDelegate> valueChanged_ = new List<EZValueChangedDelegate>();
 
     public object Data { get; set; }
-
-    public string Text
-    {
-        get { return text_; }
-        set
-        {
-            text_ = value;
-            SpriteText label = GetComponent<SpriteText>();
-            if (label != null)
-                label.Text = value;
-        }
-    }
 
     public void AddValueChangedDelegate(EZValueChangedDelegate del)
     {
@@ -62,10 +43,10 @@ public class UIListButton : MonoBehaviour, IUIListObject, IUIObject
 /// <summary>A list whose items are child GameObjects named "item0", "item1", ...</summary>
 public class UIScrollList : MonoBehaviour
 {
-    readonly List<IUIListObject> items_ = new List<IUIListObject>();
+    readonly List<UIListItem> items_ = new List<UIListItem>();
 
     /// <summary>The current items, in order.</summary>
-    public IReadOnlyList<IUIListObject> items
+    public IReadOnlyList<UIListItem> items
     {
         get { return items_.AsReadOnly(); }
     }
@@ -76,13 +57,13 @@ public class UIScrollList : MonoBehaviour
     /// Adds a child item of the prefab's item type (UIListButton if the prefab has one, else
     /// UIListItem) with a SpriteText showing text, and returns the item.
     /// </summary>
-    public IUIListObject CreateItem(GameObject prefab, string text)
+    public UIListItem CreateItem(GameObject prefab, string text)
     {
         GameObject go = new GameObject("item" + items_.Count);
         go.transform.parent = transform;
         go.AddComponent<SpriteText>();
 
-        IUIListObject item;
+        UIListItem item;
         if (prefab != null && prefab.GetComponent<UIListButton>() != null)
             item = go.AddComponent<UIListButton>();
         else
@@ -99,7 +80,7 @@ public class UIScrollList : MonoBehaviour
     /// </summary>
     public void ClearList(bool destroy)
     {
-        foreach (IUIListObject item in items_)
+        foreach (UIListItem item in items_)
         {
             GameObject go = ((Component)item).gameObject;
             go.transform.parent = null;

@@ -63,6 +63,16 @@ public abstract class AppTest : IDisposable
         return host;
     }
 
+    /// <summary>Launches the app and opens the menu on a tab (didSelectCourses, didSelectLog, ...).</summary>
+    protected static AppHost openMenu(string tab)
+    {
+        AppHost host = launch();
+        host.execute("send MenuBar didSelectMenuTitle");
+        host.execute("send MenuSelector " + tab);
+        host.execute("wait 0.2");
+        return host;
+    }
+
     protected static T find<T>(string name) where T : class
     {
         GameObject go = GameObject.Find(name);

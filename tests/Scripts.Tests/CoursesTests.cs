@@ -4,14 +4,6 @@ using Xunit;
 /// <summary>J9: the courses screen of the lite edition.</summary>
 public class CoursesTests : AppTest
 {
-    static AppHost openCourses()
-    {
-        AppHost host = launch();
-        host.execute("send MenuBar didSelectMenuTitle");
-        host.execute("wait 0.1");
-        return host;
-    }
-
     static string counts()
     {
         return string.Join(" ", text("stockInhaleCountLabel"), text("stockInhaleRetainCountLabel"), text("stockExhaleCountLabel"), text("stockExhaleRetainCountLabel"));
@@ -20,7 +12,7 @@ public class CoursesTests : AppTest
     [Fact]
     public void aStockSessionShowsCountsByPaceAndIsPublishedWhenTheMenuCloses()
     {
-        AppHost host = openCourses();
+        AppHost host = openMenu("didSelectCourses");
         Assert.Equal(("Beginner", "7 minutes", "4 - 8 -", "3.75 breathsPerMin"), (text("levelLabel"), text("durationLabel"), counts(), text("bpmLabel")));
         Assert.Equal(("unselected", "selected"), (find<UIStateToggleBtn>("easyButton").StateName, find<UIStateToggleBtn>("hardButton").StateName));
 
@@ -44,7 +36,7 @@ public class CoursesTests : AppTest
     [Fact]
     public void theSecondLevelOffersTheFullVersionAndPublishesNothing()
     {
-        AppHost host = openCourses();
+        AppHost host = openMenu("didSelectCourses");
         host.execute("send Courses didSelectLevelLeft");
         host.execute("wait 0.1");
         Assert.Equal("Buy full version", text("levelLabel"));

@@ -8,14 +8,6 @@ public class FullEditionTests : AppTest
 {
     public FullEditionTests() { setEdition(AppFeatureMode.full); }
 
-    static AppHost openCourses()
-    {
-        AppHost host = launch();
-        host.execute("send MenuBar didSelectMenuTitle");
-        host.execute("wait 0.1");
-        return host;
-    }
-
     static AppHost closeMenu(AppHost host)
     {
         host.execute("send MenuBar didSelectMenuTitle");
@@ -37,7 +29,7 @@ public class FullEditionTests : AppTest
     [Fact]
     public void allStockLevelsAndDurationsAreOffered()
     {
-        AppHost host = openCourses();
+        AppHost host = openMenu("didSelectCourses");
         Assert.Equal(("Beginner", "5 minutes"), (text("levelLabel"), text("durationLabel")));
         send(host, "didSelectLevelRight", "didSelectLevelRight", "didSelectPieRight");
         Assert.Equal(("Advanced", "4 16 8 4"), (text("levelLabel"), string.Join(" ", text("stockInhaleCountLabel"), text("stockInhaleRetainCountLabel"), text("stockExhaleCountLabel"), text("stockExhaleRetainCountLabel"))));
@@ -54,7 +46,7 @@ public class FullEditionTests : AppTest
     [Fact]
     public void aCustomSessionIsCreatedEditedAndKeptAcrossLaunches()
     {
-        AppHost host = openCourses();
+        AppHost host = openMenu("didSelectCourses");
         send(host, "didSelectLevelLeft", "didSelectCreateSession");
         Assert.Equal(("My Session", "2 - 3 -"), (text("levelLabel"), customCounts()));
         send(host, "didSelectCustomInhalePlus", "didSelectCustomExhaleMinus", "didSelectCustomExhaleMinus", "didSelectCustomExhaleRetainPlus",
@@ -70,7 +62,7 @@ public class FullEditionTests : AppTest
         Assert.Equal((3, 2, 1, 2, 5), ((int)stored[0]["exercises"][0]["inhale"], (int)stored[0]["exercises"][0]["exhale"], (int)stored[0]["exercises"][0]["exhaleretain"], (int)stored[0]["exercises"][0]["selectedduration"], (int)stored[0]["exercises"][0]["pauseduration"]));
         Assert.Equal(2, stored[0]["exercises"].Count);
 
-        host = openCourses();
+        host = openMenu("didSelectCourses");
         Assert.Equal(("My Session", "3 - 2 1"), (text("levelLabel"), customCounts()));
         Assert.Equal("3:02", text("DescriptionDuration"));
         host.execute("set customSessionNameTextField Evening");
@@ -82,7 +74,7 @@ public class FullEditionTests : AppTest
     [Fact]
     public void aSessionHoldsSixExercisesAndGoesWithItsLastOne()
     {
-        AppHost host = openCourses();
+        AppHost host = openMenu("didSelectCourses");
         send(host, "didSelectLevelLeft", "didSelectCreateSession");
         for (int i = 0; i < 6; i++) send(host, "didSelectPieRight");
         WorkoutSession session = WorkoutSessionLibrary.sharedManager.customSessions()[0];

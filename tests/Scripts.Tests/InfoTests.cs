@@ -5,21 +5,12 @@ using Xunit;
 /// <summary>J12 without the blog feed: the info screen.</summary>
 public class InfoTests : AppTest
 {
-    static AppHost openInfo()
-    {
-        AppHost host = launch();
-        host.execute("send MenuBar didSelectMenuTitle");
-        host.execute("send MenuSelector didSelectInfo");
-        host.execute("wait 0.2");
-        return host;
-    }
-
     static UIScrollList scroller(string page) { return find<Transform>(page).FindChild("TextScroller").GetComponent<UIScrollList>(); }
 
     [Fact]
     public void thePagesShowWordWrappedTextAndScroll()
     {
-        AppHost host = openInfo();
+        AppHost host = openMenu("didSelectInfo");
         Assert.Equal(("Active", "v: 2.10.0"), (find<UIStateToggleBtn>("videoSelector").StateName, text("versionInfo")));
 
         host.execute("send Info didSelectPranayama");
@@ -37,7 +28,7 @@ public class InfoTests : AppTest
     [Fact]
     public void theBlogWithoutItsServerShowsTheErrorLineAndIsNotFetchedAgain()
     {
-        AppHost host = openInfo();
+        AppHost host = openMenu("didSelectInfo");
         host.execute("send Info didSelectBlog");
         host.execute("wait 0.5");
         Assert.Equal(new[] { "blogError" }, scroller("blogPanel").items.Select(item => item.Text));
@@ -51,7 +42,7 @@ public class InfoTests : AppTest
     [Fact]
     public void theEmailAndDemoLinksOpen()
     {
-        AppHost host = openInfo();
+        AppHost host = openMenu("didSelectInfo");
         host.execute("send Info sendEmailWasPressed");
         host.execute("send Info demoButtonWasSelected");
         Assert.Contains("OpenURL mailto:info@seltadex.example", log);

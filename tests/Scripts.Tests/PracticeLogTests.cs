@@ -4,14 +4,6 @@ using Xunit;
 /// <summary>J7: a workout of a minute or more is logged; the log screen shows it as lotus tiers.</summary>
 public class PracticeLogTests : AppTest
 {
-    static AppHost openLog()
-    {
-        AppHost host = launch();
-        host.execute("send MenuBar didSelectMenuTitle");
-        host.execute("send MenuSelector didSelectLog");
-        return host;
-    }
-
     [Fact]
     public void aMinuteOfPracticeIsLoggedAndShownAsALotus()
     {
@@ -49,7 +41,7 @@ public class PracticeLogTests : AppTest
     public void lotusTiersFollowTheTimeSpent()
     {
         PlayerPrefs.SetString("1Log", "{\"1-2\":1800,\"2-3\":3600,\"10-4\":10800,\"11-2\":28800,\"12-3\":28801}");
-        openLog();
+        openMenu("didSelectLog");
         LogViewController logView = find<LogViewController>("Log");
         int[] cells = { 0, 6, 12, 15, 21 };
         for (int tier = 0; tier < 5; tier++)
@@ -63,7 +55,7 @@ public class PracticeLogTests : AppTest
         UserOptionsManager.sharedManager.breathingCourse = "2";
         PlayerPrefs.SetString("1Log", "{\"1-2\":100}");
         PlayerPrefs.SetString("2Log", "{\"22-4\":100}");
-        openLog();
+        openMenu("didSelectLog");
         LogViewController logView = find<LogViewController>("Log");
         Assert.True(logView.traditionalChart.activeSelf);
         Assert.False(logView.seltadexChart.activeSelf);

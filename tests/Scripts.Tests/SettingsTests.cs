@@ -5,19 +5,10 @@ using Xunit;
 /// <summary>J11: the settings screen.</summary>
 public class SettingsTests : AppTest
 {
-    static AppHost openSettings()
-    {
-        AppHost host = launch();
-        host.execute("send MenuBar didSelectMenuTitle");
-        host.execute("send MenuSelector didSelectMusic");
-        host.execute("wait 0.1");
-        return host;
-    }
-
     [Fact]
     public void theLanguageChangesTheLabelsAndUnknownNamesAreIgnored()
     {
-        AppHost host = openSettings();
+        AppHost host = openMenu("didSelectMusic");
         Assert.Equal(("English", "language"), (text("languageValue"), text("languageText")));
 
         host.execute("send Music languageDidSelectRightButton");
@@ -41,7 +32,7 @@ public class SettingsTests : AppTest
     [Fact]
     public void theMusicStyleAndTheCourseChangeTheSoundPackAndTheLibrary()
     {
-        AppHost host = openSettings();
+        AppHost host = openMenu("didSelectMusic");
         host.execute("send Music musicDidSelectLeftButton");
         Assert.Equal(("vedic", "vedic"), (text("musicLabel"), find<AudioResponder>("Audio").soundPack.packName));
         host.execute("send Music musicDidSelectRightButton");
@@ -61,7 +52,7 @@ public class SettingsTests : AppTest
     [Fact]
     public void volumesAndChimesAreStoredAndReachTheAudio()
     {
-        AppHost host = openSettings();
+        AppHost host = openMenu("didSelectMusic");
         host.execute("set foregroundVol 0.25");
         host.execute("wait 0.1");
         for (int i = 0; i < 6; i++) host.execute("send Music bgVolumeDidSelectLeftButton");
