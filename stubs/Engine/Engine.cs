@@ -203,11 +203,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void stopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in coroutines_.Where(x => x.owner_ == owner)) c.done_ = true;
-        }
-
         static bool isReady(Coroutine c)
         {
             if (c.owner_.destroyed_ || !c.owner_.gameObject.activeInHierarchy)

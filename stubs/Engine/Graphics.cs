@@ -49,21 +49,14 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
 
         public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static int Max(int a, int b) { return Math.Max(a, b); }
-        public static float Abs(float v) { return Math.Abs(v); }
         public static int Abs(int v) { return Math.Abs(v); }
         public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Ceil(float v) { return (float)Math.Ceiling(v); }
-        public static float Floor(float v) { return (float)Math.Floor(v); }
         public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
-        public static int FloorToInt(float v) { return (int)Math.Floor(v); }
-        public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-        public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
     }
 
     public class Texture : Object
@@ -94,7 +87,6 @@ namespace UnityEngine
         }
 
         public void SetPixels(Color[] colors) { Array.Copy(colors, pixels_, pixels_.Length); }
-        public Color[] GetPixels() { return (Color[])pixels_.Clone(); }
         public void Apply() { }
     }
 

@@ -186,8 +186,6 @@ namespace UnityEngine
         internal bool started_;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.startCoroutine(this, routine); }
-
-        public void StopAllCoroutines() { Engine.stopCoroutines(this); }
     }
 
     public class Transform : Component

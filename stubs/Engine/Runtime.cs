@@ -24,7 +24,6 @@ namespace UnityEngine
         public static int errorCount { get; private set; }
 
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 
         public static void LogError(object message)
         {
@@ -166,10 +165,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
 
-    public struct RaycastHit
-    {
-        public float distance;
-    }
+    public struct RaycastHit { }
 
     public class Camera : Behaviour { }
 

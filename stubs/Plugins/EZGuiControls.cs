@@ -27,10 +27,6 @@ public class SpriteText : MonoBehaviour
 public class UIButton : MonoBehaviour, IUIObject
 {
     public bool controlIsEnabled = true;
-
-    // Which method the host calls on which script when the button is pressed.
-    public MonoBehaviour scriptWithMethodToInvoke;
-    public string methodToInvoke;
 }
 
 /// <summary>A button that shows one of several named states.</summary>

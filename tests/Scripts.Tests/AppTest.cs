@@ -58,8 +58,7 @@ public abstract class AppTest : IDisposable
         newLaunch();
         var host = new AppHost(args);
         host.start();
-        for (int i = 0; i < 150 && GameObject.Find("Application") == null; i++) host.wait(0.1f);
-        host.wait(0.1f);
+        waitFor(host, () => GameObject.Find("Application") != null).wait(0.1f);
         return host;
     }
 
@@ -70,6 +69,13 @@ public abstract class AppTest : IDisposable
         host.execute("send MenuBar didSelectMenuTitle");
         host.execute("send MenuSelector " + tab);
         host.execute("wait 0.2");
+        return host;
+    }
+
+    /// <summary>Runs frames until the condition holds (at most 10 s of them).</summary>
+    protected static AppHost waitFor(AppHost host, Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++) host.wait(0.1f);
         return host;
     }
 

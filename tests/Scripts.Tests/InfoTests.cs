@@ -30,7 +30,7 @@ public class InfoTests : AppTest
     {
         AppHost host = openMenu("didSelectInfo");
         host.execute("send Info didSelectBlog");
-        host.execute("wait 0.5");
+        waitFor(host, () => scroller("blogPanel").items.Count > 0);
         Assert.Equal(new[] { "blogError" }, scroller("blogPanel").items.Select(item => item.Text));
 
         host.execute("send Info didSelectVideo");

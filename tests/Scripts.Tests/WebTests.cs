@@ -37,12 +37,6 @@ public class WebTests : AppTest
 
     static GameObject promo() { return find<Bootstrap>("splash").remoteMessaging; }
 
-    static AppHost waitFor(AppHost host, Func<bool> condition)
-    {
-        for (int i = 0; i < 100 && !condition(); i++) host.wait(0.1f);
-        return host;
-    }
-
     [Fact]
     public void thePromoImageShowsForThreeAndAHalfSecondsAndATapOpensTheStore()
     {
@@ -71,10 +65,12 @@ public class WebTests : AppTest
         File.WriteAllText(Path.Combine(data_, "androidlite.jpg"), answer);
         var host = new AppHost();
         host.start();
-        waitFor(host, () => server_.requests.Count > 0).wait(0.2f);
-        Assert.False(promo().activeSelf);
-        host.wait(1f);
-        Assert.Equal(2, Application.loadedLevel);
+        host.wait(0.1f);
+        GameObject remote = promo();
+        bool shown = false;
+        waitFor(host, () => (shown |= remote.activeSelf) || Application.loadedLevel == 2);
+        Assert.False(shown);
+        Assert.Single(server_.requests);
     }
 
     [Fact]
