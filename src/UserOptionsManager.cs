@@ -94,7 +94,6 @@ public class UserOptionsManager
 	public string primaryVisualCue
 	{
 		get { return PlayerPrefs.GetString("primaryVisualCue", "dial"); }
-		set { PlayerPrefs.SetString("primaryVisualCue", value); }
 	}
 	
 	public AudioTheme audioTheme
