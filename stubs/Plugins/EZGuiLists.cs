@@ -2,21 +2,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>A text entry of a list; its text is shown by the SpriteText on the same GameObject, if any.</summary>
+/// <summary>A text entry of a list; its text is the SpriteText that CreateItem puts on its GameObject.</summary>
 public class UIListItem : MonoBehaviour
 {
-    string text_ = string.Empty;
-
     public string Text
     {
-        get { return text_; }
-        set
-        {
-            text_ = value;
-            SpriteText label = GetComponent<SpriteText>();
-            if (label != null)
-                label.Text = value;
-        }
+        get { return GetComponent<SpriteText>().Text; }
+        set { GetComponent<SpriteText>().Text = value; }
     }
 }
 
