@@ -13,6 +13,9 @@ public static class Scenes
 
     static readonly string[] musicStyles = { "ambient", "classical", "nature", "serenity", "vedic" };
 
+    /// <summary>Every language the settings screen offers.</summary>
+    static readonly string[] languageNames = { "english", "deutsch", "espanol", "francais", "nederlands", "italiano", "portugues", "chinese", "russian", "korean", "japanese" };
+
     public static void load(int level, string name)
     {
         if (level == 0) buildSplash();
@@ -90,7 +93,7 @@ public static class Scenes
         var controller = app.AddComponent<ApplicationController>();
         controller.notificationTarget = ui;
         controller.skins = new[] { skin(obj(app, "defaultSkin"), new Color(0, 0, 1), new Color(0, 1, 0), new Color(1, 0, 0), new Color(1, 1, 0)) };
-        controller.languages = new[] { language(app, "english"), language(app, "deutsch") };
+        controller.languages = languageNames.Select(name => language(app, name)).ToArray();
         controller.soundPacks = musicStyles.Select(style => soundPack(app, style)).ToArray();
         controller.warningPopupMessage = obj(app, "warningPopup", typeof(SpriteText));
         controller.warningPopupMessage.GetComponent<SpriteText>().Text = "warning";

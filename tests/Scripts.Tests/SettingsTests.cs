@@ -6,7 +6,7 @@ using Xunit;
 public class SettingsTests : AppTest
 {
     [Fact]
-    public void theLanguageChangesTheLabelsAndUnknownNamesAreIgnored()
+    public void theLanguageChangesTheLabelsAndTheTextFormat()
     {
         AppHost host = openMenu("didSelectMusic");
         Assert.Equal(("English", "language"), (text("languageValue"), text("languageText")));
@@ -19,13 +19,10 @@ public class SettingsTests : AppTest
         Assert.Equal(("de_inhale", "de_beginner"), (text("inhaleText"), text("levelLabel")));
         host.execute("send MenuSelector didSelectMusic");
 
-        host.execute("send Music languageDidSelectRightButton");
-        Assert.Equal("espanol", text("languageValue"));
-        Assert.Equal("deutsch", UserOptionsManager.sharedManager.language);
         host.execute("send Music languageDidSelectLeftButton");
         host.execute("send Music languageDidSelectLeftButton");
-        host.execute("send Music languageDidSelectLeftButton");
-        Assert.Equal(("japanese", "english"), (text("languageValue"), UserOptionsManager.sharedManager.language));
+        Assert.Equal(("Japanese", "ja_language", "japanese"), (text("languageValue"), text("languageText"), UserOptionsManager.sharedManager.language));
+        Assert.Equal("japanese", UISpriteTextFormatManager.currentFormat);
         Assert.Equal(0, Debug.errorCount);
     }
 
