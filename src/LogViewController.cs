@@ -77,6 +77,7 @@ public class LogViewController : MonoBehaviour {
 		}
 		
 		StartCoroutine( updateVisual() );
+		if(Application.isWebPlayer) StartCoroutine( WorkoutLog.getLogDataFromServer(gameObject, "webLogRequestDidComplete") );
 		
 	}
 	

@@ -116,14 +116,16 @@ public class WebTests : AppTest
     }
 
     [Fact]
-    public void theServerLogIsShownInTheLotusGridAndAFailedRequestChangesNothing()
+    public void theWebPlayersLogTabShowsTheServerLogAndAFailedRequestChangesNothing()
     {
+        openMenu("didSelectLog").wait(0.5f);
+        Assert.DoesNotContain(server_.requests, request => request.Contains("get_traditional_log"));
+
         AppHost host = startWebPlayer();
         host.execute("send MenuBar didSelectMenuTitle");
-        host.execute("send MenuSelector didSelectLog");
         host.execute("wait 0.6");
+        host.execute("send MenuSelector didSelectLog");
         LogViewController logView = find<LogViewController>("Log");
-        logView.StartCoroutine(WorkoutLog.getLogDataFromServer(logView.gameObject, "webLogRequestDidComplete"));
         waitFor(host, () => logView.seltadexLotus[2].renderer.enabled);
 
         Assert.Same(logView.materials[0], logView.seltadexLotus[2].renderer.material);
