@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>J1 with the promo served, J3, J8 and J12's blog: the jobs that fetch from the web server stand-in.</summary>
-public class WebTests : AppTest
+public class WebTests : AppTest, IDisposable
 {
     const string png2x2 = "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAAEUlEQVR4nGP438DwH4QZYAwAWsoJ+e+uaqEAAAAASUVORK5CYII=";
     const string player = "http://app.example/pranayama.html";
