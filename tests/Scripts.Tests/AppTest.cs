@@ -27,7 +27,7 @@ public abstract class AppTest : IDisposable
         Debug.clearErrors();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         setEdition(AppFeatureMode.lite);
         Console.SetOut(console_);

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>J1 with the promo served, J3, J8 and J12's blog: the jobs that fetch from the web server stand-in.</summary>
-public class WebTests : AppTest, IDisposable
+public class WebTests : AppTest
 {
     const string png2x2 = "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAAEUlEQVR4nGP438DwH4QZYAwAWsoJ+e+uaqEAAAAASUVORK5CYII=";
     const string player = "http://app.example/pranayama.html";
@@ -28,7 +28,7 @@ public class WebTests : AppTest, IDisposable
         Environment.SetEnvironmentVariable("UNITY_WWW_HOST", "http://127.0.0.1:" + port);
     }
 
-    public new void Dispose()
+    public override void Dispose()
     {
         server_.stop();
         Directory.Delete(data_, true);
