@@ -393,7 +393,7 @@ public class CoursesViewController : MonoBehaviour {
 	/// <summary>
 	/// Persists custom edits and publishes the chosen session to the application when this menu
 	/// closes. Stock sessions get a display name built from level, session name and counts; the
-	/// lite ad page publishes nothing.
+	/// lite ad page and the "add custom session" page publish nothing.
 	/// </summary>
 	public void menuDidDisappear() {
 		editCustomViews.SetActive(false);
@@ -420,7 +420,7 @@ public class CoursesViewController : MonoBehaviour {
 				GameObject.Find("Application").GetComponent<ApplicationController>().activeSession = sessionList_[sessionIdx_];
 			}
 		}
-		else {
+		else if (levelIdx_ < levels_.Count - 1) {
 			// update the exercise reps in case the duration changed
 			for (int i = 0; i < sessionList_[sessionIdx_].exercises.Count; i++) {
 				// Repetitions fill the chosen minutes: 5 min with a 12.5 s breath gives 300 / 12.5
@@ -848,7 +848,7 @@ public class CoursesViewController : MonoBehaviour {
 	
 	private void didSelectClearCustomPie() {
 		// Deleting the last exercise deletes the whole custom session and its level entry, then
-		// steps back one level and persists right away.
+		// steps back one level, to that level's session, and persists right away.
 		sessionList_[sessionIdx_].exercises.RemoveAt(exerciseIdx_);
 
 		if (exerciseIdx_ > (sessionList_[sessionIdx_].exercises.Count - 1))
@@ -856,10 +856,13 @@ public class CoursesViewController : MonoBehaviour {
 
 		if (sessionList_[sessionIdx_].exercises.Count == 0) {
 			sessionList_.RemoveAt(sessionIdx_);
-			sessionIdx_ = exerciseIdx_ = 0;
+			exerciseIdx_ = 0;
 			levels_.RemoveAt(levelIdx_);
 			levelIdx_--;
+			sessionIdx_ = levelIdx_ > 2 ? levelIdx_ - 3 : 0;
 			sessionList_ = sessionListFromLevel(levelIdx_);
+			GameObject.Find("Application").GetComponent<ApplicationController>().workoutLevelDidChange(levelIdx_);
+			GameObject.Find("Application").GetComponent<ApplicationController>().workoutPattern_CourseDidChange(sessionIdx_);
 
 			WorkoutSessionLibrary.sharedManager.persistCustomSessions();
 		}

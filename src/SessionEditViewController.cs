@@ -134,18 +134,16 @@ public class SessionEditViewController : MonoBehaviour {
 	}
 				 
 	/// <summary>
-	/// Ratios not found in a list give index -1, and updateUI then throws; stored ratios must match
-	/// these list entries.
+	/// Ratios, durations and pauses not found in a list give index -1, and updateUI then throws;
+	/// stored values must match these list entries.
 	/// </summary>
 	public void setExercise(string sessionName, int exerciseNum, WorkoutExercise ex) {
 	   initData();
 	   sessionName_ = sessionName;
 	   exerciseNum_ = exerciseNum;
 	   activeExercise_ = ex;
-	   // Duration and pause always reset to their first entries and are not read from the
-	   // exercise.
-	   durationIdx_ = 0;
-	   pauseIdx_ = 0;
+	   durationIdx_ = indexForStringInList(ex.selectedDuration.ToString(), durations_);
+	   pauseIdx_ = indexForStringInList(ex.pauseDuration.ToString(), pauseDurations_);
 	   inhaleIdx_ = inhaleRetainIdx_ = exhaleIdx_ = exhaleRetainIdx_ = 0;
 	   for(int i = 0; i < ex.steps.Count; i++) {
 			if(ex.steps[i] is InhaleActivity) {
@@ -344,21 +342,25 @@ public class SessionEditViewController : MonoBehaviour {
 	
 	public void didSelectDurationLeft() {
 		durationIdx_ = durationIdx_ - 1 < 0 ? durations_.Count - 1 : durationIdx_ - 1;
+		activeExercise_.selectedDuration = float.Parse(durations_[durationIdx_]);
 		updateUI();
 	}
 	
 	public void didSelectDurationRight() {
 	    durationIdx_ = durationIdx_ + 1 > durations_.Count - 1 ? 0 : durationIdx_ + 1;
+		activeExercise_.selectedDuration = float.Parse(durations_[durationIdx_]);
 		updateUI();
 	}
 	
 	public void didSelectPauseLeft() {
 	    pauseIdx_ = pauseIdx_ - 1 < 0 ? pauseDurations_.Count - 1 : pauseIdx_ - 1;
+		activeExercise_.pauseDuration = float.Parse(pauseDurations_[pauseIdx_]);
 		updateUI();
 	}
 	
 	public void didSelectPauseRight() {
 	    pauseIdx_ = pauseIdx_ + 1 > pauseDurations_.Count - 1 ? 0 : pauseIdx_ + 1;
+		activeExercise_.pauseDuration = float.Parse(pauseDurations_[pauseIdx_]);
 		updateUI();
 	}
 }

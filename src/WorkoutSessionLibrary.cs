@@ -139,8 +139,6 @@ public class WorkoutSessionLibrary
 	
 	public WorkoutSession createNewSession(string name)
 	{
-		// Any "stock" key marks a session stock, even false, so this new custom session has
-		// isStock true.
 		WorkoutSession session = sessionWithHash(iTween.Hash ("stock", false, "name", name,"scratch_name",name, "inhale", 2, "exhale", 3));
 		// Requires the library to be initialised, or the custom list is null.
 		customSessions_.Add(session);
@@ -180,8 +178,8 @@ public class WorkoutSessionLibrary
 	}
 	
 	/// <summary>
-	/// Builds a one-exercise session; each given phase value is used as both duration and ratio,
-	/// and phases are added in a fixed order regardless of hash order.
+	/// Builds a one-exercise session; each given phase value is the step's ratio, timed at 1.25 s a
+	/// unit as custom steps are, and phases are added in a fixed order regardless of hash order.
 	/// </summary>
 	public WorkoutSession sessionWithHash (Hashtable info)
 	{		
@@ -191,10 +189,10 @@ public class WorkoutSessionLibrary
 		if (info.ContainsKey("scratch_name"))
 			session.scratchName = info ["scratch_name"].ToString ();
 		
-		// Presence of the key alone sets isStock, whatever its value.
+		// The "stock" key's value sets isStock.
 		if(info.ContainsKey("stock"))
 		{
-			session.isStock = true;
+			session.isStock = (bool)info["stock"];
 			if(info.ContainsKey("stock-id"))
 				session.stockId = (int)info["stock-id"];
 		}
@@ -205,13 +203,13 @@ public class WorkoutSessionLibrary
 		exercise.selectedDuration = 1.0f;
 		exercise.pauseDuration = 0.0f;
 		if (info.ContainsKey ("inhale"))
-			exercise.steps.Add (new InhaleActivity ("inhale", 1.0f * (int)info ["inhale"], (int)info ["inhale"]));
+			exercise.steps.Add (new InhaleActivity ("inhale", 1.25f * (int)info ["inhale"], (int)info ["inhale"]));
 		if (info.ContainsKey ("inhaleretain"))
-			exercise.steps.Add (new InhaleRetainActivity ("inhale retain", 1.0f * (int)info ["inhaleretain"], (int)info ["inhaleretain"]));
+			exercise.steps.Add (new InhaleRetainActivity ("inhale retain", 1.25f * (int)info ["inhaleretain"], (int)info ["inhaleretain"]));
 		if (info.ContainsKey ("exhale"))
-			exercise.steps.Add (new ExhaleActivity ("exhale", 1.0f * (int)info ["exhale"], (int)info ["exhale"]));
+			exercise.steps.Add (new ExhaleActivity ("exhale", 1.25f * (int)info ["exhale"], (int)info ["exhale"]));
 		if (info.ContainsKey ("exhaleretain"))
-			exercise.steps.Add (new ExhaleRetainActivity ("exhale retain", 1.0f * (int)info ["exhaleretain"], (int)info ["exhaleretain"]));
+			exercise.steps.Add (new ExhaleRetainActivity ("exhale retain", 1.25f * (int)info ["exhaleretain"], (int)info ["exhaleretain"]));
 		
 		
 		session.exercises.Add (exercise);

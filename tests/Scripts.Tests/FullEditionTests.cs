@@ -36,6 +36,9 @@ public class FullEditionTests : AppTest
         send(host, "didSelectLevelRight");
         Assert.Equal("add custom session", text("levelLabel"));
         Assert.False(find<CoursesViewController>("Courses").commonViews.activeSelf);
+        closeMenu(host);
+        Assert.Equal(("Beginner - 1_2_ (4 counts)", 0), (text("Description"), Debug.errorCount));
+        host.execute("send MenuBar didSelectMenuTitle");
         send(host, "didSelectLevelRight", "didSelectDurationLeft");
         Assert.Equal(("Beginner", "60 minutes", 8), (text("levelLabel"), text("durationLabel"), UserOptionsManager.sharedManager.workoutDuration_course));
 
@@ -91,12 +94,35 @@ public class FullEditionTests : AppTest
     }
 
     [Fact]
+    public void clearingTheLastSessionsOnlyExerciseGoesBackToThePreviousSessionAndKeepsItChosen()
+    {
+        AppHost host = openMenu("didSelectCourses");
+        send(host, "didSelectLevelLeft");
+        foreach (string name in new[] { "A", "B", "C" })
+        {
+            host.execute("set customSessionNameTextField " + name);
+            send(host, "didSelectCreateSession", "didSelectLevelRight");
+        }
+        send(host, "didSelectLevelLeft", "didSelectLevelLeft", "didSelectCustomInhalePlus", "didSelectLevelRight");
+        Assert.Equal(("C", 5, 2), (text("levelLabel"), UserOptionsManager.sharedManager.workoutLevel, UserOptionsManager.sharedManager.workoutPattern_course));
+
+        send(host, "didSelectClearCustomPie");
+        Assert.Equal(("B", "3 - 3 -"), (text("levelLabel"), customCounts()));
+        closeMenu(host);
+        Assert.Equal("B", find<ApplicationController>("Application").activeSession.name);
+
+        launch();
+        Assert.Equal(("B", 0), (text("Description"), Debug.errorCount));
+    }
+
+    [Fact]
     public void theLibraryCallsWorkOnTheirOwn()
     {
         WorkoutSessionLibrary library = WorkoutSessionLibrary.sharedManager;
         WorkoutSession created = library.createNewSession("Morning");
         library.addExerciseToSession(created);
         Assert.Equal(new[] { "2 3", "2 2" }, created.exercises.Select(e => string.Join(" ", e.steps.Select(s => s.ratio))));
+        Assert.Equal(new[] { 6.25f, 5f }, created.exercises.Select(e => e.duration()));
         Assert.Contains("\"name\":\"Morning\"", UserOptionsManager.sharedManager.customSessions);
         Assert.Single(library.deleteCustomSessionAtIndex(5));
         Assert.Empty(library.deleteCustomSessionAtIndex(0));
