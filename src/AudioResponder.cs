@@ -52,13 +52,17 @@ public class AudioResponder : MonoBehaviour
 	
 	void workoutDidPause( Workout workout )					
 	{ 
-		 StartCoroutine( fadeMasterAudio() );
+		 StartCoroutine( "fadeMasterAudio" );
 	}
 	
 	void workoutDidResume( Workout workout )					
 	{ 
+		StopCoroutine( "fadeMasterAudio" );
 		AudioListener.volume = 1f;
 		audioEnabled_ = true;
+		// The background loop ends once the pause has silenced it, so it starts again here.
+		killAllBackgroundAudio();
+		queueBackgroundAudio();
 	}
 
 	void workoutDidStop( Workout workout )					
@@ -72,11 +76,13 @@ public class AudioResponder : MonoBehaviour
 	void workoutExerciseDidEnd( WorkoutExercise exercise )	
 	{ 
 		if (!stopped_ && UserOptionsManager.sharedManager.chimeBetweenExercise == 1) {
-			// Each chime adds a new AudioSource; killAllAudio stops these as well.
+			// Each chime adds a new AudioSource, removed when the chime has played; killAllAudio
+			// stops these as well.
 			AudioSource src = (AudioSource) gameObject.AddComponent("AudioSource");
 			
 			src.volume = UserOptionsManager.sharedManager.foregroundVolume;
 			src.PlayOneShot(endOfExerciseClip);
+			Destroy(src, endOfExerciseClip.length);
 		}
 	}
 	
@@ -90,6 +96,7 @@ public class AudioResponder : MonoBehaviour
 			
 			src.volume = UserOptionsManager.sharedManager.foregroundVolume;
 			src.PlayOneShot(endOfWorkoutClip);
+			Destroy(src, endOfWorkoutClip.length);
 		}
 		
 

@@ -112,7 +112,7 @@ public class WorkoutProcessor : MonoBehaviour
 				progressNotificationData_.elapsedTime = totalElapsedTime_;
 				// Divides by the exercise's one-repetition duration, so the fraction restarts for
 				// each repetition.
-				progressNotificationData_.percentExerciseComplete = elapsedExerciseTime_ / exerciseDuration_;
+				progressNotificationData_.percentExerciseComplete = elapsedExerciseTime_ / activeExercise_.duration();
 			
 				notificationTarget.BroadcastMessage ("workoutDidProgress", progressNotificationData_, SendMessageOptions.DontRequireReceiver);							
 					
@@ -195,6 +195,9 @@ public class WorkoutProcessor : MonoBehaviour
 			activeStep_ = null;
 			activeWorkout_ = workout;
 			activeStepWaitingToBegin_ = false;
+			exerciseWaitingToBeginNextRep_ = false;
+			delayTimer_ = 0.0F;
+			elapsedExerciseTime_ = 0.0f;
 			
 			// Both enumerators are structs held in fields, so advancing them changes this
 			// processor's own copy.
@@ -210,8 +213,8 @@ public class WorkoutProcessor : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Always returns true. Clearing the active step makes the current repetition restart from its
-	/// first step on resume.
+	/// Always returns true. Clearing the active step and the waiting flags makes the current
+	/// repetition restart from its first step on resume.
 	/// </summary>
 	public bool pause ()
 	{	
@@ -220,6 +223,7 @@ public class WorkoutProcessor : MonoBehaviour
 		{
 			notificationTarget.BroadcastMessage("workoutDidPause",activeWorkout_,SendMessageOptions.DontRequireReceiver);
 			activeStep_ = null;
+			activeStepWaitingToBegin_ = exerciseWaitingToBeginNextRep_ = false;
 			// Takes back the time already counted for the current exercise, since that work will
 			// be repeated.
 			totalElapsedTime_ -= elapsedExerciseTime_;

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal double resumeAt_;
         internal int startFrame_;
         internal bool done_;
+        internal string methodName_;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -32,6 +33,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects_ = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours_ = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines_ = new List<Coroutine>();
+        static readonly List<(double at, Object target)> destroyLater_ = new List<(double, Object)>();
         static readonly Dictionary<(Type, string), MethodInfo[]> methods_ = new Dictionary<(Type, string), MethodInfo[]>();
         static readonly Dictionary<string, Type> types_ = new Dictionary<string, Type>();
         static (int index, string name)? pendingLevel_;
@@ -68,6 +70,11 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines_.ToList())
                 if (!c.done_ && c.startFrame_ < frameCount && isReady(c)) step(c);
             coroutines_.RemoveAll(c => c.done_);
+            foreach (var due in destroyLater_.Where(d => Time.now_ >= d.at - 1e-6).ToList())
+            {
+                destroyLater_.Remove(due);
+                Object.Destroy(due.target);
+            }
             AudioSource.advance(dt);
             Input.endFrame();
             if (pendingLevel_ != null) loadPendingLevel();
@@ -80,6 +87,7 @@ namespace UnityEngine
             objects_.Clear();
             behaviours_.Clear();
             coroutines_.Clear();
+            destroyLater_.Clear();
             pendingLevel_ = null;
             quitRequested = false;
             frameCount = 0;
@@ -192,6 +200,22 @@ namespace UnityEngine
                 return;
             }
             if (result is IEnumerator routine) startCoroutine(b, routine);
+        }
+
+        internal static void destroyLater(Object o, float t) { destroyLater_.Add((Time.now_ + t, o)); }
+
+        internal static Coroutine startCoroutine(MonoBehaviour owner, string methodName)
+        {
+            MethodInfo m = methodsNamed(owner.GetType(), methodName).First(x => x.GetParameters().Length == 0);
+            Coroutine c = startCoroutine(owner, (IEnumerator)m.Invoke(owner, null));
+            c.methodName_ = methodName;
+            return c;
+        }
+
+        internal static void stopCoroutine(MonoBehaviour owner, string methodName)
+        {
+            foreach (Coroutine c in coroutines_)
+                if (c.owner_ == owner && c.methodName_ == methodName) c.done_ = true;
         }
 
         internal static Coroutine startCoroutine(MonoBehaviour owner, IEnumerator routine)

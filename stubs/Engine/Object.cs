@@ -23,6 +23,9 @@ namespace UnityEngine
             else if (o != null) o.destroyed_ = true;
         }
 
+        /// <summary>Destroys the object after t seconds of frame time.</summary>
+        public static void Destroy(Object o, float t) { Engine.destroyLater(o, t); }
+
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
     }
 
@@ -186,6 +189,10 @@ namespace UnityEngine
         internal bool started_;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.startCoroutine(this, routine); }
+
+        /// <summary>Starts the coroutine method of that name; only these can be stopped by name.</summary>
+        public Coroutine StartCoroutine(string methodName) { return Engine.startCoroutine(this, methodName); }
+        public void StopCoroutine(string methodName) { Engine.stopCoroutine(this, methodName); }
     }
 
     public class Transform : Component

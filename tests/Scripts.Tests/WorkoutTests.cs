@@ -66,6 +66,13 @@ public class WorkoutTests : AppTest
         Assert.Equal((true, false), (enabled("PauseButton"), enabled("ResumeButton")));
         Assert.Equal(before + 1, log.Split("repetition did change: 1").Length);
         Assert.Equal("7:00", text("RemainingTime"));
+
+        host.execute("send Application pauseButtonWasSelected");
+        host.execute("wait 20");
+        int loops = log.Split("ambient.backgroundLoop").Length;
+        host.execute("send Application resumeButtonWasSelected");
+        host.execute("wait 1");
+        Assert.Equal(loops + 1, log.Split("ambient.backgroundLoop").Length);
     }
 
     [Fact]
