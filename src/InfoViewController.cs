@@ -44,7 +44,7 @@ public class InfoViewController : MonoBehaviour {
 	
 	/// <summary>
 	/// Stays empty until the feed succeeds or fails; either outcome adds entries, so the feed is
-	/// requested at most once per failure-free session.
+	/// requested again only after the page text is rebuilt, which empties the blog list.
 	/// </summary>
 	List<Dictionary<string,string>> blogPosts;
 	
@@ -67,7 +67,7 @@ public class InfoViewController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns null for an unknown page name, and activatePage then dereferences that null.
+	/// Returns null for an unknown page name, which activatePage then ignores.
 	/// </summary>
 	UIPanel panelForPage(string page)
 	{
@@ -111,6 +111,7 @@ public class InfoViewController : MonoBehaviour {
 	void activatePage(string page)
 	{
 		UIPanel newPanel = panelForPage(page);
+		if( newPanel == null ) return;
 		
 		if( activePanel_ != newPanel)
 		{
@@ -412,6 +413,7 @@ public class InfoViewController : MonoBehaviour {
 	{
 		UIScrollList scrollerObject = blogPanel.transform.FindChild("TextScroller").GetComponent<UIScrollList>();				
 		scrollerObject.ClearList(false);		
+		blogPosts = new List<Dictionary<string, string>>();
 				
 	}	
 	

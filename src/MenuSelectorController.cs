@@ -68,8 +68,9 @@ public class MenuSelectorController : MonoBehaviour {
 	{
 		UIPanel newPanel = panelForPage(page);
 		
-		// Re-selecting the current tab does nothing, so panelDidBecomeActive is not sent again.
-		if( activePanel_ != newPanel)
+		// Re-selecting the current tab, or a page with no panel, does nothing, so
+		// panelDidBecomeActive is not sent again.
+		if( newPanel != null && activePanel_ != newPanel)
 		{
 			if( activePanel_ != null ) {
 				// Inactive notice goes out before deactivation, because BroadcastMessage does not
@@ -110,7 +111,7 @@ public class MenuSelectorController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// "sessions" has no panel in panelForPage, so activatePage receives null.
+	/// "sessions" has no panel in panelForPage, so activatePage receives null and ignores it.
 	/// </summary>
 	public void didSelectSessions()
 	{

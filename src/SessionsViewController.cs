@@ -15,19 +15,19 @@ public class SessionsViewController : MonoBehaviour {
 	
 	public void Start() {
 		workoutIdx_ = 0;
-		// The list starts empty and nothing here fills it, so either button would index into an
-		// empty list.
+		// The list starts empty and nothing here fills it; while it is empty the buttons leave the
+		// label as it is.
 		workouts_ = new List<Workout>();
 		workoutLabel.Text = "My Daily Workout";
 	}
 
 	public void workoutDidSelectLeftButton() {
 		workoutIdx_ = workoutIdx_ - 1 < 0 ? 0 : workoutIdx_ - 1;
-		workoutLabel.Text = workouts_[workoutIdx_].session.name;
+		if (workouts_.Count > 0) workoutLabel.Text = workouts_[workoutIdx_].session.name;
 	}
 
 	public void workoutDidSelectRightButton() {
 		workoutIdx_ = workoutIdx_ + 1 > workouts_.Count - 1 ? workouts_.Count - 1 : workoutIdx_ + 1;
-		workoutLabel.Text = workouts_[workoutIdx_].session.name;
+		if (workouts_.Count > 0) workoutLabel.Text = workouts_[workoutIdx_].session.name;
 	}
 }

@@ -16,6 +16,8 @@ public class InfoTests : AppTest
         host.execute("send Info didSelectPranayama");
         Assert.Equal(("Normal", "Active"), (find<UIStateToggleBtn>("videoSelector").StateName, find<UIStateToggleBtn>("pranayamaSelector").StateName));
         Assert.Null(GameObject.Find("videoPanel"));
+        host.execute("send Info didSelectCustom");
+        Assert.Equal(("Active", 0), (find<UIStateToggleBtn>("pranayamaSelector").StateName, Debug.errorCount));
         UIScrollList list = scroller("pranayamaPanel");
         Assert.Equal(Enumerable.Range(0, 6).Select(i => "info_pranayama" + (2 * i + 1) + " info_pranayama" + (2 * i + 2)), list.items.Select(item => item.Text));
 

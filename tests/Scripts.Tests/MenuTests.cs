@@ -37,6 +37,10 @@ public class MenuTests : AppTest
         host.execute("send MenuSelector didSelectLog");
         Assert.Equal((false, true), (indicator("coursesButton"), indicator("logButton")));
         Assert.Null(GameObject.Find("Courses"));
+        host.execute("send MenuSelector didSelectSessions");
+        host.execute("send Sessions workoutDidSelectLeftButton");
+        host.execute("send Sessions workoutDidSelectRightButton");
+        Assert.Equal((true, "My Daily Workout", 0), (indicator("logButton"), text("workoutLabel"), Debug.errorCount));
 
         host.execute("send MenuSelector didSelectCommunity");
         host.execute("wait 0.1");

@@ -154,5 +154,13 @@ public class WebTests : AppTest
         Assert.Equal(0f, find<Transform>("blogPanel").FindChild("loadingSprite").GetComponent<PackedSprite>().width);
         host.execute("send item1 tap");
         Assert.Contains("OpenURL http://blog.example/why-counts-matter", log);
+
+        host.execute("send Application languageDidChange deutsch");
+        host.execute("send MenuSelector didSelectLog");
+        host.execute("send MenuSelector didSelectInfo");
+        host.execute("wait 0.2");
+        host.execute("send Info didSelectBlog");
+        waitFor(host, () => list.items.Count > 0);
+        Assert.Equal(2, list.items.Count);
     }
 }
