@@ -62,11 +62,13 @@ public static class Barycentric
         float distB = dist(x1, y1, vx, vy); 
         float distC = dist(x2, y2, vx, vy);
 
-        // Each weight is the area of the sub-triangle opposite a vertex over the total. The areas
-        // are unsigned, so weights are never negative. A zero-area triangle divides by zero.
-        uvw.u = triarea(triB, distB, distC) / area;
-        uvw.v = triarea(triC, distA, distC) / area;
-        uvw.w = triarea(triA, distA, distB) / area;
+        // Each weight is the area of the sub-triangle opposite a vertex over the total, negative
+        // when the point lies beyond the edge opposite that vertex (its winding differs from the
+        // triangle's). A zero-area triangle divides by zero.
+        float winding = Math.Sign((x1 - x0) * (y2 - y0) - (y1 - y0) * (x2 - x0));
+        uvw.u = winding * Math.Sign((x1 - vx) * (y2 - vy) - (y1 - vy) * (x2 - vx)) * triarea(triB, distB, distC) / area;
+        uvw.v = winding * Math.Sign((x2 - vx) * (y0 - vy) - (y2 - vy) * (x0 - vx)) * triarea(triC, distA, distC) / area;
+        uvw.w = winding * Math.Sign((x0 - vx) * (y1 - vy) - (y0 - vy) * (x1 - vx)) * triarea(triA, distA, distB) / area;
     }
 
     public static bool isPointInTriangle(float x0, float y0, float x1, float y1, float x2, float y2, float vx, float vy, BarycentricUVW uvw)

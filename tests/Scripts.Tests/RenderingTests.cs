@@ -51,6 +51,8 @@ public class RenderingTests : AppTest
         Assert.False(Barycentric.pointInPolygon(3, xs, ys, 80, 20));
         Assert.True(Barycentric.isPointInTriangle(10, 10, 10, 90, 90, 80, 30, 50, new BarycentricUVW()));
         Assert.False(Barycentric.isPointInTriangle(10, 10, 10, 90, 90, 80, 200, 200, new BarycentricUVW()));
+        Assert.False(Barycentric.isPointInTriangle(10, 10, 10, 90, 90, 80, 9.5f, 50, new BarycentricUVW()));
+        Assert.True(Barycentric.isPointInTriangle(10, 10, 10, 90, 90, 80, 10.5f, 50, new BarycentricUVW()));
         Assert.Equal(6f, Barycentric.triarea(3, 4, 5));
     }
 }
