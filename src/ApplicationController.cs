@@ -58,7 +58,7 @@ public class ApplicationController : MonoBehaviour
         if (args != null && args.Length > 1 && args[1].StartsWith("usercode="))
         {
             string userCode = args[1].Substring("usercode=".Length);
-            string prefix = "http://www.seltadex.com";
+            string prefix = "https://www.seltadex.com";
             string url = prefix + "/images/stories/seltadex/registered/pranayama/pranayama_get_username.php?usercode=" + userCode;
 
             WWW svc = new WWW(url);
@@ -236,8 +236,10 @@ public class ApplicationController : MonoBehaviour
     {
 		guid_ = getAppUniqueId();
         activeSkin = skins[defaultSkinIndex];
-        // The stored user language replaces this default in initApplicationSettings below.
+        // The stored user language replaces this default in initApplicationSettings, before the
+        // text format is chosen for it.
         activeLanguage = languages[defaultLanguageIndex];
+        initApplicationSettings();
 
 
         if (activeLanguage.languageName == "japanese")
@@ -260,8 +262,6 @@ public class ApplicationController : MonoBehaviour
         {
             UISpriteTextFormatManager.updatedLanguage("normal");
         }
-
-        initApplicationSettings();
         
         // Must exist before activeWorkout is assigned below, because that setter reads
         // workoutProcessor_.processingState.

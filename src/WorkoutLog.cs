@@ -25,14 +25,19 @@ public class WorkoutLog : MonoBehaviour
 	public static IEnumerator getLogDataFromServer (GameObject del, string function)
 	{
 		ApplicationController app = (ApplicationController)GameObject.Find ("Application").GetComponent ("ApplicationController");
-		String prefix = "http://www.breathing-app.example";
+		String prefix = "https://www.breathing-app.example";
 		String url = prefix + "/images/stories/vendor/registered/pranayama/pranayama_get_traditional_log.php?user=" + WWW.EscapeURL(app.webUser_userName) + "&usercode=" + app.webUser_userCode;
 		WWW svc = new WWW (url);
 		yield return svc;
 		if (svc.error == null) {
-			// Receiver gets the parsed JSON on success and null on any request error, so it must
-			// handle both.
-			del.SendMessage (function, JsonMapper.ToObject(svc.text));
+			// Receiver gets the parsed JSON on success and null on any request error or an answer
+			// that is no JSON, so it must handle both.
+			JsonData result = null;
+			try {
+				result = JsonMapper.ToObject(svc.text);
+			} catch (JsonException) {
+			}
+			del.SendMessage (function, result);
 		} else {							
 			del.SendMessage (function, null);
 		}

@@ -55,6 +55,11 @@ public class StartTests : AppTest
         launch();
         Assert.Equal("de_beginner - 1_2_ (4 de_counts)", text("Description"));
         Assert.Equal("vedic", find<AudioResponder>("Audio").soundPack.packName);
+
+        UserOptionsManager.sharedManager.language = "japanese";
+        launch();
+        Assert.DoesNotContain("text format: normal", log.Substring(log.LastIndexOf("LoadLevel")));
+        Assert.Equal("japanese", UISpriteTextFormatManager.currentFormat);
     }
 
     [Fact]
