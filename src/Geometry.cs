@@ -65,10 +65,18 @@ public static class Barycentric
         // Each weight is the area of the sub-triangle opposite a vertex over the total, negative
         // when the point lies beyond the edge opposite that vertex (its winding differs from the
         // triangle's). A zero-area triangle divides by zero.
-        float winding = Math.Sign((x1 - x0) * (y2 - y0) - (y1 - y0) * (x2 - x0));
-        uvw.u = winding * Math.Sign((x1 - vx) * (y2 - vy) - (y1 - vy) * (x2 - vx)) * triarea(triB, distB, distC) / area;
-        uvw.v = winding * Math.Sign((x2 - vx) * (y0 - vy) - (y2 - vy) * (x0 - vx)) * triarea(triC, distA, distC) / area;
-        uvw.w = winding * Math.Sign((x0 - vx) * (y1 - vy) - (y0 - vy) * (x1 - vx)) * triarea(triA, distA, distB) / area;
+        float triangleWinding = winding(x0, y0, x1, y1, x2, y2);
+        uvw.u = triangleWinding * winding(vx, vy, x1, y1, x2, y2) * triarea(triB, distB, distC) / area;
+        uvw.v = triangleWinding * winding(vx, vy, x2, y2, x0, y0) * triarea(triC, distA, distC) / area;
+        uvw.w = triangleWinding * winding(vx, vy, x0, y0, x1, y1) * triarea(triA, distA, distB) / area;
+    }
+
+    /// <summary>
+    /// 1 when the three points turn counter-clockwise, -1 when clockwise, 0 when in line.
+    /// </summary>
+    static float winding(float ax, float ay, float bx, float by, float cx, float cy)
+    {
+        return Math.Sign((bx - ax) * (cy - ay) - (by - ay) * (cx - ax));
     }
 
     public static bool isPointInTriangle(float x0, float y0, float x1, float y1, float x2, float y2, float vx, float vy, BarycentricUVW uvw)
