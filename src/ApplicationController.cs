@@ -44,7 +44,7 @@ public class ApplicationController : MonoBehaviour
     void Awake()
     {
         // Keeps the screen awake during sessions.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     /// <summary>

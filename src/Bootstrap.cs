@@ -128,7 +128,7 @@ public class Bootstrap : MonoBehaviour
 	/// </summary>
 	public static bool isErrorImage(Texture tex)
 	{
-		return (bool)(tex && tex.name == string.Empty && tex.height == 8 && tex.width == 8);
+		return tex && tex.name == string.Empty && tex.height == 8 && tex.width == 8;
 	}
 
 

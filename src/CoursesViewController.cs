@@ -575,7 +575,7 @@ public class CoursesViewController : MonoBehaviour {
 		
 		if (levelIdx_ < 3) {
 			// Stock pages show counts scaled by pace: ratio 2 at hard (diff_ 4) displays 8.
-			durationLabel.Text = durations_[durationIdx_].ToString() + " " + activeLanguage_.minutes;
+			durationLabel.Text = durations_[durationIdx_] + " " + activeLanguage_.minutes;
 			
 			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale");
 			stockInhaleCountLabel.Text = (idx == -1 ? "-" : (idx * diff_).ToString());
@@ -609,9 +609,9 @@ public class CoursesViewController : MonoBehaviour {
 			stockExhaleRetainCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
 			customExhaleRetainCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
 			int durIdx = indexForStringInList(sessionList_[sessionIdx_].exercises[exerciseIdx_].selectedDuration.ToString(), customDurations_);
-			customDurationLabel.Text = customDurations_[durIdx].ToString() + " min" + (int.Parse(customDurations_[durIdx]) > 1 ? "s" : string.Empty);
+			customDurationLabel.Text = customDurations_[durIdx] + " min" + (int.Parse(customDurations_[durIdx]) > 1 ? "s" : string.Empty);
 			int pauseIdx = indexForStringInList(sessionList_[sessionIdx_].exercises[exerciseIdx_].pauseDuration.ToString(), customPauseDurations_);
-			customPauseLabel.Text = customPauseDurations_[pauseIdx].ToString() + " sec";
+			customPauseLabel.Text = customPauseDurations_[pauseIdx] + " sec";
 			
 			enableUIButtonAtGameObject(pieLeftArrow, exerciseIdx_ > 0);
 			// Six exercise slots exist (indices 0..5), so the right arrow stops at 5.

@@ -254,7 +254,7 @@ public class InfoViewController : MonoBehaviour {
 	
 	int numberOfCharsPerLine()
 	{
-		return (int)GameObject.Find("Application").GetComponent<ApplicationController>().activeLanguage.infoViewFormat;
+		return GameObject.Find("Application").GetComponent<ApplicationController>().activeLanguage.infoViewFormat;
 	}
 	
 	/// <summary>
@@ -355,7 +355,7 @@ public class InfoViewController : MonoBehaviour {
 		
 		for(int i =0; i < blogPosts.Count; i++)
 		{
-			string t = formatTextForButtons((string)blogPosts[i]["title"], 46);
+			string t = formatTextForButtons(blogPosts[i]["title"], 46);
 			t = t.Trim();
 			
 			UIListButton item = (UIListButton)list.CreateItem(buttonItemPrefab, t);

@@ -252,11 +252,11 @@ public class SessionEditViewController : MonoBehaviour {
 		int insertIdx;
 		if(type == "inhaleretain") {
 		    if((insertIdx = stepIndexForType("inhale")) != -1) {
-				activeExercise_.steps.Insert(insertIdx + 1, new InhaleRetainActivity("inhaleretain", (float)ratio * 1.25f, ratio));
+				activeExercise_.steps.Insert(insertIdx + 1, new InhaleRetainActivity("inhaleretain", ratio * 1.25f, ratio));
 			}
 		} else if(type == "exhaleretain") {
 			if((insertIdx = stepIndexForType("exhale")) != -1) {
-			    activeExercise_.steps.Insert(insertIdx + 1, new ExhaleRetainActivity("exhaleretain", (float)ratio * 1.25f, ratio));
+			    activeExercise_.steps.Insert(insertIdx + 1, new ExhaleRetainActivity("exhaleretain", ratio * 1.25f, ratio));
 			}
 		}
 		return true;

@@ -170,7 +170,7 @@ public class WorkoutSessionLibrary
 			else if (UserOptionsManager.sharedManager.workoutLevel == 2) {
 				//hack fix for advanced till we get all this sorted out
 				if(UserOptionsManager.sharedManager.workoutPattern_course >= stockAdvancedSessions_.Count)
-					UserOptionsManager.sharedManager.workoutPattern_course = (int)(stockAdvancedSessions_.Count-1);
+					UserOptionsManager.sharedManager.workoutPattern_course = stockAdvancedSessions_.Count-1;
 				workoutSession = stockAdvancedSessions_ [UserOptionsManager.sharedManager.workoutPattern_course];
 			}
 		}
