@@ -20,8 +20,7 @@ public class AudioTheme
     }
     
     public static AudioTheme themeFromName(string name) {
-        AudioTheme t = null;
-        t = new AudioTheme();
+        AudioTheme t = new AudioTheme();
         t.themeName = name;
         return t;
     }

@@ -279,7 +279,7 @@ public class InfoViewController : MonoBehaviour {
 			{
 				textToDisplay = textToDisplay.Trim();
 				
-				UIListItem item = (UIListItem)list.CreateItem(stringItemPrefab,textToDisplay);
+				list.CreateItem(stringItemPrefab,textToDisplay);
 								
 				// A word longer than charCount still gets its own line; it is not split.
 				if(s != "<br>") textToDisplay = s;
@@ -292,7 +292,7 @@ public class InfoViewController : MonoBehaviour {
 		// Flushes the last partial line; a "<br>" as the final token leaves nothing to flush.
 		if(textToDisplay.Length > 0) {
 			textToDisplay = textToDisplay.Trim();
-			UIListItem item = (UIListItem)list.CreateItem(stringItemPrefab, textToDisplay);	
+			list.CreateItem(stringItemPrefab, textToDisplay);	
 		}
 		
 	}
@@ -381,7 +381,7 @@ public class InfoViewController : MonoBehaviour {
 		
 		UIScrollList list = ((UIScrollList)blogPanel.transform.FindChild("TextScroller").GetComponent("UIScrollList"));
 		list.ClearList(true);
-		UIListItem item = (UIListItem)list.CreateItem(stringItemPrefab,pack.blogError);		
+		list.CreateItem(stringItemPrefab,pack.blogError);		
 		list.RepositionItems();
 	}
 	

@@ -32,9 +32,8 @@ public class WorkoutDurationResponder : MonoBehaviour {
 		workout_ = ev;
 		// Cached for workoutDidProgress, whose data carries no duration.
 		workoutDuration_ = workout_.duration();
-		float duration = workoutDuration_;
-		int minutes =(int)(duration / 60);
-		int seconds =(int)(duration - (minutes * 60));
+		int minutes =(int)(workoutDuration_ / 60);
+		int seconds =(int)(workoutDuration_ - (minutes * 60));
 		((SpriteText)GetComponent("SpriteText")).Text = minutes.ToString("D1") + ":" + seconds.ToString("D2");
 	}
 	

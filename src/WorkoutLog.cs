@@ -45,8 +45,7 @@ public class WorkoutLog : MonoBehaviour
 	
 	public static JsonData getLogData (string course)
 	{
-		string serializedLog = string.Empty;
-		serializedLog = PlayerPrefs.GetString (course + "Log", defaultValues_);
+		string serializedLog = PlayerPrefs.GetString (course + "Log", defaultValues_);
 		return JsonMapper.ToObject(serializedLog);
 	}
 	
