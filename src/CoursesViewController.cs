@@ -571,20 +571,20 @@ public class CoursesViewController : MonoBehaviour {
 			sessionIdx_ = (sessionList_.Count - 1);
 		
 		
-		int idx = 0;
+		int ratio = 0;
 		
 		if (levelIdx_ < 3) {
 			// Stock pages show counts scaled by pace: ratio 2 at hard (diff_ 4) displays 8.
 			durationLabel.Text = durations_[durationIdx_] + " " + activeLanguage_.minutes;
 			
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale");
-			stockInhaleCountLabel.Text = (idx == -1 ? "-" : (idx * diff_).ToString());
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhaleretain");
-			stockInhaleRetainCountLabel.Text = (idx == -1 ? "-" : (idx * diff_).ToString());
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhale");
-			stockExhaleCountLabel.Text = (idx == -1 ? "-" : (idx * diff_).ToString());
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhaleretain");
-			stockExhaleRetainCountLabel.Text = (idx == -1 ? "-" : (idx * diff_).ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale");
+			stockInhaleCountLabel.Text = (ratio == -1 ? "-" : (ratio * diff_).ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhaleretain");
+			stockInhaleRetainCountLabel.Text = (ratio == -1 ? "-" : (ratio * diff_).ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhale");
+			stockExhaleCountLabel.Text = (ratio == -1 ? "-" : (ratio * diff_).ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhaleretain");
+			stockExhaleRetainCountLabel.Text = (ratio == -1 ? "-" : (ratio * diff_).ToString());
 			
 			enableUIButtonAtGameObject(pieLeftArrow, sessionIdx_ > 0);
 			enableUIButtonAtGameObject(pieRightArrow, sessionIdx_ < sessionList_.Count - 1);
@@ -596,18 +596,18 @@ public class CoursesViewController : MonoBehaviour {
 		}
 		else if (levelIdx_ < levels_.Count - 1) {
 			// Custom exercises show raw ratios; pace does not apply to them.
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale");
-			stockInhaleCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
-			customInhaleCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhaleretain");
-			stockInhaleRetainCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
-			customInhaleRetainCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhale");
-			stockExhaleCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
-			customExhaleCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
-			idx = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhaleretain");
-			stockExhaleRetainCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
-			customExhaleRetainCountLabel.Text = (idx == -1 ? "-" : idx.ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale");
+			stockInhaleCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
+			customInhaleCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhaleretain");
+			stockInhaleRetainCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
+			customInhaleRetainCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhale");
+			stockExhaleCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
+			customExhaleCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
+			ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhaleretain");
+			stockExhaleRetainCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
+			customExhaleRetainCountLabel.Text = (ratio == -1 ? "-" : ratio.ToString());
 			int durIdx = indexForStringInList(sessionList_[sessionIdx_].exercises[exerciseIdx_].selectedDuration.ToString(), customDurations_);
 			customDurationLabel.Text = customDurations_[durIdx] + " min" + (int.Parse(customDurations_[durIdx]) > 1 ? "s" : string.Empty);
 			int pauseIdx = indexForStringInList(sessionList_[sessionIdx_].exercises[exerciseIdx_].pauseDuration.ToString(), customPauseDurations_);
