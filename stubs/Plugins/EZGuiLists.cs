@@ -74,7 +74,7 @@ public class UIScrollList : MonoBehaviour
     {
         foreach (UIListItem item in items_)
         {
-            GameObject go = ((Component)item).gameObject;
+            GameObject go = item.gameObject;
             go.transform.parent = null;
             if (destroy)
                 Object.Destroy(go);

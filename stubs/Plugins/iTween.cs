@@ -14,7 +14,7 @@ public static class iTween
     {
         Hashtable hash = new Hashtable(args.Length / 2);
         if (args.Length % 2 != 0)
-            UnityEngine.Debug.LogError("iTween.Hash: odd number of arguments, the last one is ignored");
+            Debug.LogError("iTween.Hash: odd number of arguments, the last one is ignored");
         for (int i = 0; i + 1 < args.Length; i += 2)
             hash[args[i]] = args[i + 1];
         return hash;
@@ -30,7 +30,7 @@ public static class iTween
     {
         if (target == null)
         {
-            UnityEngine.Debug.LogError("iTween.FadeTo: no target");
+            Debug.LogError("iTween.FadeTo: no target");
             return;
         }
         if (args.Contains("alpha") && target.renderer != null && target.renderer.material != null)
@@ -48,13 +48,13 @@ public static class iTween
     {
         if (target == null)
         {
-            UnityEngine.Debug.LogError("iTween.MoveTo: no target");
+            Debug.LogError("iTween.MoveTo: no target");
             return;
         }
         Vector3[] path = args["path"] as Vector3[];
         if (path == null || path.Length == 0)
         {
-            UnityEngine.Debug.LogError("iTween.MoveTo: no path to move along");
+            Debug.LogError("iTween.MoveTo: no path to move along");
             return;
         }
         target.transform.position = path[path.Length - 1];
@@ -66,7 +66,7 @@ public static class iTween
     {
         if (target == null)
         {
-            UnityEngine.Debug.LogError("iTween.ScaleTo: no target");
+            Debug.LogError("iTween.ScaleTo: no target");
             return;
         }
         if (args["scale"] is Vector3)

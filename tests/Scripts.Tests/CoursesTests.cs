@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J9: the courses screen of the lite edition.</summary>
+/// <summary>The courses screen of the lite edition.</summary>
 public class CoursesTests : AppTest
 {
     static string counts()

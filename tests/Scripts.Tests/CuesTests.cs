@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J14: the visual cues and the anatomical overlay's opacity.</summary>
+/// <summary>The visual cues and the anatomical overlay's opacity.</summary>
 public class CuesTests : AppTest
 {
     static Vector3 at(string cue) { return find<Transform>(cue).position; }
@@ -25,7 +25,7 @@ public class CuesTests : AppTest
         Assert.Equal((0f, -2f, 2f), (at("Social").x, at("Anatomical").x, at("Dial").x));
         host.execute("send Social OnMouseUp");
         Assert.Contains("social indicator was pressed", log);
-        float angle = at("Social").y + find<Transform>("Social").eulerAngles.y;
+        float angle = find<Transform>("Social").eulerAngles.y;
         host.execute("wait 1");
         Assert.Equal(angle + 30f, find<Transform>("Social").eulerAngles.y, 1);
     }

@@ -3,7 +3,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J10: the full edition's courses screen, custom sessions and the session library's calls.</summary>
+/// <summary>The full edition's courses screen, custom sessions and the session library's calls.</summary>
 public class FullEditionTests : AppTest
 {
     public FullEditionTests() { setEdition(AppFeatureMode.full); }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12 without the blog feed: the info screen.</summary>
+/// <summary>The info screen, without the blog feed.</summary>
 public class InfoTests : AppTest
 {
     static UIScrollList scroller(string page) { return find<Transform>(page).FindChild("TextScroller").GetComponent<UIScrollList>(); }

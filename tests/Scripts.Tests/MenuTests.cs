@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J13: the menu bar and the tab bar.</summary>
+/// <summary>The menu bar and the tab bar.</summary>
 public class MenuTests : AppTest
 {
     static bool indicator(string tab) { return find<Transform>(tab).FindChild("selIndicator").gameObject.activeSelf; }

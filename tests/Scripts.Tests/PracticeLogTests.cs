@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J7: a workout of a minute or more is logged; the log screen shows it as lotus tiers.</summary>
+/// <summary>A workout of a minute or more is logged; the log screen shows it as lotus tiers.</summary>
 public class PracticeLogTests : AppTest
 {
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J16: BarRenderer draws through BresenhamLine in the skin's step colours; the geometry helpers.</summary>
+/// <summary>BarRenderer draws through BresenhamLine in the skin's step colours; the geometry helpers.</summary>
 public class RenderingTests : AppTest
 {
     static AppSkin skin()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J15: the exercise editor and its pie, drawn by DialRenderer.</summary>
+/// <summary>The exercise editor and its pie, drawn by DialRenderer.</summary>
 public class SessionEditTests : AppTest
 {
     static string labels()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J11: the settings screen.</summary>
+/// <summary>The settings screen.</summary>
 public class SettingsTests : AppTest
 {
     [Fact]

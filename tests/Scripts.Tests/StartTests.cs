@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 without an image server, J2 and J17: the splash, the app's start, the back button.</summary>
+/// <summary>The splash without an image server, the app's start and the back button.</summary>
 public class StartTests : AppTest
 {
     [Fact]

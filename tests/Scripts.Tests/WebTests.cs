@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 with the promo served, J3, J8 and J12's blog: the jobs that fetch from the web server stand-in.</summary>
+/// <summary>What fetches from the web server stand-in: the splash promo, the web player's start and log tab, and the info screen's blog.</summary>
 public class WebTests : AppTest
 {
     const string png2x2 = "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAAEUlEQVR4nGP438DwH4QZYAwAWsoJ+e+uaqEAAAAASUVORK5CYII=";

@@ -1,8 +1,7 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J4, J5, J6: running, pausing and stopping the session from the main screen.</summary>
+/// <summary>Running, pausing and stopping the session from the main screen.</summary>
 public class WorkoutTests : AppTest
 {
     static WorkoutProcessingState state()
